@@ -170,7 +170,7 @@ public class UIController : MonoBehaviour
             GamePlayPanel_HighScoreText.text = highscore.ToString();
             PlayerPrefs.SetInt("highscore", highscore);
         }
-        else if (score < highscore)
+        else if (score <= highscore)
         {
             GamePlayPanel_HighScoreText.text = highscore.ToString();
             PlayerPrefs.SetInt("highscore", highscore);
