@@ -136,7 +136,7 @@ public static class Scene
             case "timer": ui.TimerGameplayBtnClick(); break;
             case "slice":
                 // The blade touches only while it is shown.
-                GameObject target = Spawned().FirstOrDefault(o => o.name.Contains(name));
+                GameObject target = Spawned().FirstOrDefault(o => o.name.Contains(name, StringComparison.OrdinalIgnoreCase));
                 if (ui.Blade.activeSelf && target != null)
                 {
                     target.SendMessage("OnTriggerEnter2D", ui.Blade.GetComponent<Collider2D>());

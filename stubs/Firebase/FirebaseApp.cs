@@ -16,11 +16,7 @@ namespace Firebase
 
     public enum LogLevel
     {
-        Verbose,
-        Debug,
-        Info,
-        Warning,
-        Error
+        Debug
     }
 
     public class FirebaseApp

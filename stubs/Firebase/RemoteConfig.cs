@@ -18,9 +18,8 @@ namespace Firebase.RemoteConfig
 
     public enum FetchFailureReason
     {
-        Invalid,
-        Throttled,
-        Error
+        Error,
+        Throttled
     }
 
     public class ConfigInfo

@@ -27,7 +27,6 @@ namespace UnityEngine
 
     public enum ForceMode2D
     {
-        Force,
         Impulse
     }
 
