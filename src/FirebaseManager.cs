@@ -1,4 +1,5 @@
 using Firebase;
+using Firebase.Extensions;
 using Firebase.Messaging;
 using Firebase.RemoteConfig;
 using System;
@@ -193,7 +194,7 @@ public class FirebaseManager : MonoBehaviour
         // TimeSpan.Zero asks for no cache expiration, so each call requests fresh values. Repeated
         // calls may be throttled.
         System.Threading.Tasks.Task fetchTask = FirebaseRemoteConfig.FetchAsync(TimeSpan.Zero);
-        fetchTask.ContinueWith(FetchComplete);
+        fetchTask.ContinueWithOnMainThread(FetchComplete);
     }
 
     void FetchComplete(Task fetchTask)

@@ -39,7 +39,7 @@ public class Fruit : MonoBehaviour
             Instantiate(splashReference, transform.position, transform.rotation);
             Instantiate(psEffect.gameObject, transform.position, Quaternion.identity);
             GameObject slicedFruit =  Instantiate(fruitSlicedPrefab, transform.position, rotation);
-            StartCoroutine(UIController.instance.ComboPack (1));
+            UIController.instance.StartCoroutine(UIController.instance.ComboPack (1));
             UIController.instance._isColideWith -= 1;
             // Sliced halves are removed after 3 seconds so they do not pile up.
             Destroy(slicedFruit, 3f);

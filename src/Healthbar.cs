@@ -20,8 +20,8 @@ public class HealthBar : MonoBehaviour
     }
 
     private void TakeDamge() {
-        // Drops 5 every frame. With TotalHp 100, after 4 frames the scale is 0.8.
-        currentHp = currentHp - 5;
+        // Drops 5 every frame, down to 0. With TotalHp 100, after 4 frames the scale is 0.8.
+        currentHp = Mathf.Max(currentHp - 5, 0);
         transform.localScale = new Vector3(currentHp/TotalHp, 1, 1);
     }
 }

@@ -19,10 +19,10 @@ public partial class GameTests
         Serve("{\"remoteConfig\": {\"android_version\": \"" + version + "\", \"android_note\": \"New fruit\", \"android_app_force_update_status\": \"" + force + "\"}}");
     }
 
-    // The fetch finishes on another thread.
+    // The fetch finishes on another thread; its result is handled in a later frame.
     static void Until(Func<bool> done)
     {
-        Assert.True(SpinWait.SpinUntil(done, 5000));
+        Assert.True(SpinWait.SpinUntil(() => Scene.Run("wait 0.02") != null && done(), 5000));
     }
 
     [Fact]

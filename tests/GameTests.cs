@@ -100,6 +100,8 @@ public partial class GameTests : IDisposable
         Assert.NotNull(GameObject.Find("Sliced(Clone)"));
         Scene.Run("wait 3");
         Assert.Null(GameObject.Find("Sliced(Clone)"));
+        // The combo count goes on after the sliced fruit is gone.
+        Assert.Matches("\\d+after", Printed());
     }
 
     [Fact]

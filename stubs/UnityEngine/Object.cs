@@ -1,9 +1,12 @@
 // Stand-in for the Unity engine: objects, components and the frame loop that runs their scripts.
 // It renders nothing and simulates no physics; Engine.Step is the one call that advances a frame.
+using System;
 using System.Collections;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
+using System.Threading;
 
 namespace UnityEngine
 {
@@ -100,6 +103,10 @@ namespace UnityEngine
 
         public void SetActive(bool value)
         {
+            if (Thread.CurrentThread != Engine.mainThread)
+            {
+                throw new InvalidOperationException("SetActive can only be called from the main thread.");
+            }
             active = value;
             Wake();
         }
@@ -310,6 +317,8 @@ namespace UnityEngine
         internal static List<GameObject> objects = new List<GameObject>();
         static List<Routine> routines = new List<Routine>();
         static List<Object> doomed = new List<Object>();
+        static ConcurrentQueue<Action> posted = new ConcurrentQueue<Action>();
+        internal static Thread mainThread;
         internal static double time;
         internal static int frame;
 
@@ -322,6 +331,14 @@ namespace UnityEngine
             }
             routines.Clear();
             doomed.Clear();
+            posted.Clear();
+            mainThread = Thread.CurrentThread;
+        }
+
+        /// <summary>Runs the action on the main thread at the start of the next frame.</summary>
+        internal static void Post(Action action)
+        {
+            posted.Enqueue(action);
         }
 
         /// <summary>One frame: Start where it has not run, Update, due coroutines, then the destroys.</summary>
@@ -329,6 +346,10 @@ namespace UnityEngine
         {
             Time.deltaTime = deltaTime;
             time += deltaTime;
+            while (posted.TryDequeue(out Action action))
+            {
+                action();
+            }
             MonoBehaviour[] scripts = Object.FindObjectsOfType<MonoBehaviour>();
             foreach (MonoBehaviour script in scripts.Where(s => !s.started))
             {

@@ -111,6 +111,11 @@ namespace UnityEngine
         {
             return (float)Math.Round(f);
         }
+
+        public static float Max(float a, float b)
+        {
+            return Math.Max(a, b);
+        }
     }
 
     public static class Random
