@@ -33,8 +33,6 @@ public class bomb : MonoBehaviour
                 Debug.Log("gameover with vibration");    
             }
 
-            Vector3 direction = (col.transform.position - transform.position).normalized;
-            Quaternion rotation = Quaternion.LookRotation(direction);
             UIController.instance.GameOver();
         }
     }
