@@ -148,7 +148,7 @@ public class UIController : MonoBehaviour
         SetTimerValue(20);
         Life =3;
         // A zero loss just redraws the hearts for the three lives set above.
-        SetLife(-0);
+        SetLife(0);
         setScoreAndhighScore();
         Gameplaypanel.transform.Find("ParentGameObject/PauseButton").GetComponent<Button>().interactable = true;
 
@@ -360,9 +360,9 @@ public class UIController : MonoBehaviour
     /// Shows the message with only the force-update button, so the panel offers no way to dismiss
     /// it.
     /// </summary>
-    public void ForcedUpdatePanel(string current_string) {
+    public void ForcedUpdatePanel(string updateNote) {
         updatePanel.SetActive(true);
-        updatePanel.transform.Find("parent/TextObj").transform.gameObject.GetComponent<Text>().text = current_string ;
+        updatePanel.transform.Find("parent/TextObj").transform.gameObject.GetComponent<Text>().text = updateNote ;
         updatePanel.transform.Find("parent/GridGameObject/OkButton").transform.gameObject.SetActive(false);
         updatePanel.transform.Find("parent/GridGameObject/UpdateButton").transform.gameObject.SetActive(false);
         updatePanel.transform.Find("parent/GridGameObject/ForceUpdateButton").transform.gameObject.SetActive(true);
@@ -372,9 +372,9 @@ public class UIController : MonoBehaviour
     /// <summary>
     /// Shows the message with the OK and update buttons, so this prompt can be dismissed.
     /// </summary>
-    public void UpdatePanel(string current_string ) {
+    public void UpdatePanel(string updateNote ) {
         updatePanel.SetActive(true);
-        updatePanel.transform.Find("parent/TextObj").transform.gameObject.GetComponent<Text>().text = current_string ;
+        updatePanel.transform.Find("parent/TextObj").transform.gameObject.GetComponent<Text>().text = updateNote ;
 
         updatePanel.transform.Find("parent/GridGameObject/OkButton").transform.gameObject.SetActive(true);
         updatePanel.transform.Find("parent/GridGameObject/UpdateButton").transform.gameObject.SetActive(true);
